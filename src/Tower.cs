@@ -142,8 +142,7 @@ namespace M51
 
 
             // The search ends when no blocks remain, when attempts exceed twice the number of
-            // blocks still waiting, or at layer 50. Attempts are never reset, so the limit shrinks
-            // as blocks are placed.
+            // blocks still waiting, or at layer 50. Attempts are reset whenever a block is placed.
             for (int floor = 0, attempts = 0; temp.Count > 0 && attempts < temp.Count * 2 && floor < 50; )
             {
                 attempts++;
@@ -169,7 +168,6 @@ namespace M51
                     do
                     {
                         index++;
-                        fail = false;
 
                         List<System.Drawing.Point> changes = new List<System.Drawing.Point>();
 
@@ -177,6 +175,7 @@ namespace M51
                         // kept. When the loop finishes without a break, j is 3.
                         for (j = 0; j < 3; j++)
                         {
+                            fail = false;
                             // Rotations 2 and 3 give negative extents. These grow toward lower
                             // indices from the anchor cell.
                             int a = temp[index].WidthForRot(j);
@@ -245,9 +244,9 @@ namespace M51
                                 }
                                 else
                                 {
-                                    // This starts at 1 for the same reason, since the anchor is
+                                    // This starts at -1 for the same reason, since the anchor is
                                     // shared with the width pass.
-                                    for (int i = 1; i > b; i--)
+                                    for (int i = -1; i > b; i--)
                                     {
                                         if ((hlp2[0] + i < 0) || (arr[hlp2[0] + i, hlp2[1], floor] != -1))
                                         {
@@ -288,6 +287,7 @@ namespace M51
 
                     Results.Add(temp[index]);
                     temp.RemoveAt(index);
+                    attempts = 0;
 
                     if (Results.Count > 0)
                     {
@@ -354,7 +354,7 @@ namespace M51
 
         /// <summary>
         /// Output is 1-based and uses the block's lowest corner. For example, with rot 2, Width 3
-        /// and y 5, the corner is 5-3=2 and prints as 3.
+        /// and y 5, the corner is 5-3+1=3 and prints as 4.
         /// </summary>
         public override string ToString()
         {
@@ -362,12 +362,12 @@ namespace M51
             if (WidthForRot(Final.rot) > 0)
                 width = Final.y;
             else
-                width = Final.y + WidthForRot(Final.rot);
+                width = Final.y + WidthForRot(Final.rot) + 1;
             int leng = 0;
             if(LenghtForRot(Final.rot) > 0)
                 leng = Final.x;
             else
-                leng = Final.x + LenghtForRot(Final.rot);
+                leng = Final.x + LenghtForRot(Final.rot) + 1;
             int x = Width;
             int y = Lenght;
             // Odd rotations swap the printed side lengths.
