@@ -14,15 +14,15 @@ namespace M51
         /// </summary>
         static string[] Solve(string task, ListBox lb = null)
         {
-            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "m51-" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(Path.GetTempPath(), "m51-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            string path = System.IO.Path.Combine(dir, "task.in");
+            string path = Path.Combine(dir, "task.in");
             File.WriteAllText(path, task);
 
             Tower t = new Tower(path);
             if (lb != null)
                 t.PrintResult(lb);
-            string[] result = File.ReadAllLines(System.IO.Path.Combine(dir, "task.51"));
+            string[] result = File.ReadAllLines(Path.Combine(dir, "task.51"));
             Directory.Delete(dir, true);
             return result;
         }
