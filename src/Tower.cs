@@ -224,43 +224,46 @@ namespace M51
                             {
                                 if (b > 0)
                                 {
-                                    // This starts at 1 because the anchor cell was already marked
+                                    // Each further row is marked across the block's whole width.
+                                    // This starts at 1 because the anchor's row was already marked
                                     // by the width pass.
-                                    for (int i = 1; i < b; i++)
-                                    {
-                                        if ((arr.GetLength(0) <= hlp2[0] + i) || (arr[hlp2[0] + i, hlp2[1], floor] != -1))
+                                    for (int i = 1; i < b && !fail; i++)
+                                        for (int k = 0; k != a; k += Math.Sign(a))
                                         {
-                                            fail = true;
-                                            break;
-                                        }
-                                        else
-                                        {
-                                            arr[hlp2[0] + i, hlp2[1], floor] = index + Results.Count;
-                                            changes.Add(new System.Drawing.Point(hlp2[0] + i, hlp2[1]));
-                                            if (MatchColors(arr, hlp2[0] + i, hlp2[1], floor) == false)
+                                            if ((arr.GetLength(0) <= hlp2[0] + i) || (arr[hlp2[0] + i, hlp2[1] + k, floor] != -1))
+                                            {
                                                 fail = true;
+                                                break;
+                                            }
+                                            else
+                                            {
+                                                arr[hlp2[0] + i, hlp2[1] + k, floor] = index + Results.Count;
+                                                changes.Add(new System.Drawing.Point(hlp2[0] + i, hlp2[1] + k));
+                                                if (MatchColors(arr, hlp2[0] + i, hlp2[1] + k, floor) == false)
+                                                    fail = true;
+                                            }
                                         }
-                                    }
                                 }
                                 else
                                 {
-                                    // This starts at -1 for the same reason, since the anchor is
-                                    // shared with the width pass.
-                                    for (int i = -1; i > b; i--)
-                                    {
-                                        if ((hlp2[0] + i < 0) || (arr[hlp2[0] + i, hlp2[1], floor] != -1))
+                                    // This starts at -1 for the same reason, since the anchor's row
+                                    // is shared with the width pass.
+                                    for (int i = -1; i > b && !fail; i--)
+                                        for (int k = 0; k != a; k += Math.Sign(a))
                                         {
-                                            fail = true;
-                                            break;
-                                        }
-                                        else
-                                        {
-                                            arr[hlp2[0] + i, hlp2[1], floor] = index + Results.Count;
-                                            changes.Add(new System.Drawing.Point(hlp2[0] + i, hlp2[1]));
-                                            if (MatchColors(arr, hlp2[0] + i, hlp2[1], floor) == false)
+                                            if ((hlp2[0] + i < 0) || (arr[hlp2[0] + i, hlp2[1] + k, floor] != -1))
+                                            {
                                                 fail = true;
+                                                break;
+                                            }
+                                            else
+                                            {
+                                                arr[hlp2[0] + i, hlp2[1] + k, floor] = index + Results.Count;
+                                                changes.Add(new System.Drawing.Point(hlp2[0] + i, hlp2[1] + k));
+                                                if (MatchColors(arr, hlp2[0] + i, hlp2[1] + k, floor) == false)
+                                                    fail = true;
+                                            }
                                         }
-                                    }
                                 }
                             }
                             if (fail)
