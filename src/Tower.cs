@@ -104,9 +104,9 @@ namespace M51
             Lenght = int.Parse(hlp[1]);
             Type = hlp[2];
 
-            // The output name swaps ".in" for ".51". The header is written as length, width, type,
-            // which is the reverse of the input order.
-            StreamWriter sw = new StreamWriter(Path.Replace(".in", ".51"));
+            // The output takes the input's name with the extension ".51". The header is written as
+            // length, width, type, which is the reverse of the input order.
+            StreamWriter sw = new StreamWriter(System.IO.Path.ChangeExtension(Path, ".51"));
             sw.WriteLine(Lenght + " " + Width + " " + Type);
             sw.Close();
 
@@ -296,7 +296,7 @@ namespace M51
                     {
                         // The file is opened in append mode, so each placement follows the header
                         // written earlier.
-                        StreamWriter kk = new StreamWriter(Path.Replace(".in", ".51"), true);
+                        StreamWriter kk = new StreamWriter(System.IO.Path.ChangeExtension(Path, ".51"), true);
                         kk.WriteLine(Results[Results.Count - 1].ToString());
                         kk.Close();
                     }

@@ -10,11 +10,12 @@ namespace M51
     {
         /// <summary>
         /// Writes the task to a new temporary folder, solves it as the main form does, and returns
-        /// the lines of the .51 file. When a ListBox is given, the result is listed in it too.
+        /// the lines of the .51 file. When a ListBox is given, the result is listed in it too. The
+        /// folder's name ends in ".in" as well, which the .51 file's path must keep.
         /// </summary>
         static string[] Solve(string task, ListBox lb = null)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "m51-" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(Path.GetTempPath(), "m51-" + Guid.NewGuid().ToString("N") + ".in");
             Directory.CreateDirectory(dir);
             string path = Path.Combine(dir, "task.in");
             File.WriteAllText(path, task);
