@@ -95,6 +95,9 @@ namespace M51
             // one space, e.g. 16→8→4→2→1.
             for (int i = 0; i < 4; i++)
                 input = input.Replace("  ", " ");
+            // The text is made to end with exactly one line break, so the final split element is
+            // always empty.
+            input = input.TrimEnd('\n') + "\n";
 
             string[] lines = input.Split('\n');
 
@@ -112,7 +115,7 @@ namespace M51
 
             List<Block> temp = new List<Block>();
 
-            // The final split element is skipped, so the block list must end with a line break.
+            // The final split element, which is empty, is skipped.
             for (int i = 1; i < lines.Count() - 1; i++)
             {
                 lines[i] = lines[i].Replace("\t", " ");

@@ -45,6 +45,9 @@ namespace M51
             Assert.Equal(result.Skip(1), listed.Skip(1).Take(7));
             Assert.Matches("^--Konec souboru: .*task\\.in--$", listed[8]);
 
+            // Windows line breaks, and none after the last line.
+            Assert.Equal(result, Solve("3 2 P\r\nred 1x1 7"));
+
             // A 2x2 block takes all four cells of the layer, so the next block goes up.
             Assert.Equal(new[] { "2 2 P", "1 1 1 b 2X2", "2 1 1 r 1X1" },
                 Solve("2 2 P\nb 2x2 1\nr 1x1 1\n"));
