@@ -274,7 +274,7 @@ namespace M51
                                 // Every cell marked for the rejected rotation is reset to -1, so
                                 // the next rotation or block starts from a clean layer.
                                 for (int i = 0; i < changes.Count; i++)
-                                    arr[(int)changes[i].X, (int)changes[i].Y, floor] = -1;
+                                    arr[changes[i].X, changes[i].Y, floor] = -1;
                                 continue;
                             }
                             break;
