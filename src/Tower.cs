@@ -299,9 +299,9 @@ namespace M51
                     {
                         // The file is opened in append mode, so each placement follows the header
                         // written earlier.
-                        StreamWriter kk = new StreamWriter(System.IO.Path.ChangeExtension(Path, ".51"), true);
-                        kk.WriteLine(Results[Results.Count - 1].ToString());
-                        kk.Close();
+                        StreamWriter writer = new StreamWriter(System.IO.Path.ChangeExtension(Path, ".51"), true);
+                        writer.WriteLine(Results[Results.Count - 1].ToString());
+                        writer.Close();
                     }
                 }
                 else
